@@ -166,17 +166,13 @@ namespace CleanBackup
         private ObservableCollection<floderTree> _LstFloder;
         public ObservableCollection<floderTree> LstFloder {
             get { return _LstFloder; }
-            // The notified name differs from the property name, so bindings are not refreshed when
-            // the collection is replaced.
-            set { _LstFloder = value; OnPropertyChanged("LstFolder"); }
+            set { _LstFloder = value; OnPropertyChanged("LstFloder"); }
         }
         //定义文件目录列表选中列属性
         private floderTree _SelFloder;
         public floderTree SelFloder {
             get { return _SelFloder; }
-            // The notified name differs from the property name, so bindings to SelFloder are not
-            // told of changes.
-            set { _SelFloder = value; OnPropertyChanged("SelFolder"); }
+            set { _SelFloder = value; OnPropertyChanged("SelFloder"); }
         }
 
         //定义文件列表属性
