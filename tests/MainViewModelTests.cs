@@ -47,8 +47,6 @@ namespace CleanBackup.Tests
             var root = Make("sub/", "回收站/", "每日保存/", "备份1.zip");
             var vm = new MainViewModel(root);
 
-            vm.GetFiles(root);
-
             Assert.Equal(new[] { "sub", "备份1" }, vm.LstFileInfo.Select(o => o.Mc));
             Assert.Equal(EnumMcTree.floder, vm.LstFileInfo[0].Lb);
             Assert.Equal(EnumMcTree.file, vm.LstFileInfo[1].Lb);
