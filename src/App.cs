@@ -39,6 +39,9 @@ namespace CleanBackup {
             }
             else {
                 path = args[0].ToString();
+                if (!Directory.Exists(path)) {
+                    MessageBox.Show("当前没有可用的备份文件路径！", "提示", MessageBoxButton.OK, MessageBoxImage.Information); return;
+                }
             }
             // The App is built by hand, so the window and view model must be set up before Run
             // starts the message loop.
