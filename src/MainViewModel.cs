@@ -110,27 +110,31 @@ namespace CleanBackup
             if (lstDel.Count() == 0) { MessageBox.Show("当前没有选中的文件!", "提示", MessageBoxButton.OK, MessageBoxImage.Information); return; }
             // Asks for confirmation only when the root is shown and every entry is selected;
             // deleting part of the root or everything in a subfolder gives no warning.
-            if (SelFloder.FullPath == path &&lstDel.Count == LstFileInfo.Count) {
+            if (SelFloder.FullPath == new DirectoryInfo(path).FullName &&lstDel.Count == LstFileInfo.Count) {
                 MessageBoxResult mbr = MessageBox.Show("当前操作会删除工程备份中所有的备份文件\n是否继续?", "提示", MessageBoxButton.OKCancel, MessageBoxImage.Information);
                 if (mbr == MessageBoxResult.Cancel) { return; }
             }
-            foreach (var di in lstDel) {
-                if (di.Lb == EnumMcTree.floder) {
-                    // Folders are deleted with all their contents; a path already gone is skipped
-                    // but still dropped from the list.
-                    if (Directory.Exists(di.FullPath)) Directory.Delete(di.FullPath, true);
-                    LstFileInfo.Remove(di);
-                    // Only top-level tree nodes are searched, so a deleted subfolder node stays in
-                    // the tree.
-                    var node = LstFloder.FirstOrDefault(o=>o.FullPath == di.FullPath);
-                    if (node != null) {
-                        LstFloder.Remove(node);
+            try {
+                foreach (var di in lstDel) {
+                    if (di.Lb == EnumMcTree.floder) {
+                        // Folders are deleted with all their contents; a path already gone is skipped
+                        // but still dropped from the list.
+                        if (Directory.Exists(di.FullPath)) Directory.Delete(di.FullPath, true);
+                        LstFileInfo.Remove(di);
+                        // The listed folders are the children of the selected tree node.
+                        var node = SelFloder.Children.FirstOrDefault(o=>o.FullPath == di.FullPath);
+                        if (node != null) {
+                            SelFloder.Children.Remove(node);
+                        }
+                    }
+                    else {
+                        if (File.Exists(di.FullPath)) File.Delete(di.FullPath);
+                        LstFileInfo.Remove(di);
                     }
                 }
-                else {
-                    if (File.Exists(di.FullPath)) File.Delete(di.FullPath);
-                    LstFileInfo.Remove(di);
-                }
+            }
+            catch (Exception ex) {
+                MessageBox.Show("文件删除失败!\n" + ex.Message, "提示", MessageBoxButton.OK, MessageBoxImage.Error); return;
             }
             MessageBox.Show("文件删除成功!", "提示", MessageBoxButton.OK, MessageBoxImage.Information);
         }
@@ -196,7 +200,7 @@ namespace CleanBackup
     {
         public floderTree()
         {
-            Children = new List<floderTree>();
+            Children = new ObservableCollection<floderTree>();
             IsExpanded = true;
         }
 
@@ -222,7 +226,7 @@ namespace CleanBackup
             }
         }
         //子级列表
-        public List<floderTree> Children { get; set; }
+        public ObservableCollection<floderTree> Children { get; set; }
     }
     #endregion
 
