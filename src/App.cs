@@ -21,15 +21,15 @@ namespace CleanBackup {
             string path = string.Empty;
             string configFile;
             if (args.Length != 1) {
-                configFile = string.Format(@"..\Data\set.ini");
+                configFile = @"..\Data\set.ini";
                 if (!File.Exists(configFile)) {
                     MessageBox.Show("当前没有可用的备份文件路径！", "提示", MessageBoxButton.OK, MessageBoxImage.Information); return;
                 }
                 path = @"..\Data\";
-                StringBuilder filename = new StringBuilder(255);
+                StringBuilder area = new StringBuilder(255);
                 // A missing Area key yields an empty string, so the path becomes ..\Data\\工程备份.
-                GetPrivateProfileString("Set", "Area", "", filename, 255, configFile);
-                path = Path.Combine(path, filename + @"\工程备份");
+                GetPrivateProfileString("Set", "Area", "", area, 255, configFile);
+                path = Path.Combine(path, area + @"\工程备份");
                 // A missing backup folder is created so the next run finds it, then the program
                 // exits because there is nothing to clean.
                 if (!Directory.Exists(path)) {
@@ -38,7 +38,7 @@ namespace CleanBackup {
                 }
             }
             else {
-                path = args[0].ToString();
+                path = args[0];
                 if (!Directory.Exists(path)) {
                     MessageBox.Show("当前没有可用的备份文件路径！", "提示", MessageBoxButton.OK, MessageBoxImage.Information); return;
                 }
