@@ -12,8 +12,7 @@ namespace CleanBackup
         /// </summary>
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            int result = (int)(EnumMcTree)value;
-            return result;
+            return (int)(EnumMcTree)value;
         }
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
